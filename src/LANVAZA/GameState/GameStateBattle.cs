@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GameFramework;
-using Protocol;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
-using UnityEngine.Networking;
 using GameFramework;
 
 namespace LANVAZA.GameState

@@ -1,0 +1,9 @@
+namespace LANVAZA
+{
+    public enum BattleMode
+    {
+        Chaos,
+        Team,
+        Tfare
+    }
+}

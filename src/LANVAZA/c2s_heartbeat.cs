@@ -1,0 +1,6 @@
+namespace LANVAZA
+{
+    public class c2s_heartbeat
+    {
+    }
+}
