@@ -1,18 +1,20 @@
 // The host's part, as the Unity player does it: the start object in the scene, frames, and what the
 // screen shows. Run from the repository root (see README.md).
 using System;
+using System.Linq;
 using GameFramework;
 using LANVAZA;
 using UnityEngine;
+using UnityEngine.UI;
 
 new GameObject("GameMain").AddComponent<GameMain>();
 Host.RunFrames(90);
-Console.WriteLine("on screen:");
+Console.WriteLine("on screen (UI and its texts):");
 foreach (Transform ui in UIManager.Instance.transform)
 {
     if (ui.gameObject.activeSelf)
     {
-        Console.WriteLine("  " + ui.name);
+        Console.WriteLine("  " + ui.name + string.Concat(ui.gameObject.GetComponentsInChildren<Text>().Select(t => " \"" + t.text + "\"")));
     }
 }
 if (MC.CenterService.CenterService.Instance.CurrentServer != null)

@@ -52,10 +52,7 @@ public class BehaviorTreeTests
     {
         BehaviorTree tree = c.gameObject.AddComponent<BehaviorTree>();
         tree.ExternalBehavior = new ExternalBehaviorTree { tasks = tasks.Split(',') };
-        for (int i = 0; i < vars.Length; i += 2)
-        {
-            tree.SetVariableValue((string)vars[i], vars[i + 1]);
-        }
+        for (int i = 0; i < vars.Length; i += 2) tree.SetVariableValue((string)vars[i], vars[i + 1]);
         return tree;
     }
 
@@ -67,13 +64,10 @@ public class BehaviorTreeTests
         return sent.Skip(from).Select(s => s[2] as AIAircraftAction).ToList();
     }
 
-    static (int, int) Dir(List<AIAircraftAction> actions)
-    {
-        return (actions.Single().X, actions.Single().Y);
-    }
+    static (int, int) Dir(List<AIAircraftAction> actions) => (actions.Single().X, actions.Single().Y);
 
     [Fact]
-    public void BotTreeSendsItsActionTowardThePlayerEachTurnWhileInRange()
+    public void BotTreeSendsActionTowardPlayerEachTurnInRange()
     {
         lanvaza_aircraft_ai config = ConfigData.Instance.lanvaza_aircraft_ais[0];
         Aircraft player = Air(1, 3000, -4000);
@@ -84,16 +78,13 @@ public class BehaviorTreeTests
         AIAircraftAction action = (AIAircraftAction)sent[1][2];
         Assert.Equal((3000, -4000, config.IsFire, config.IsCastSkill ? 1 : 0), (action.X, action.Y, action.Attack, action.Skill));
         BehaviorTree tree = bot.GetComponent<BehaviorTree>();
-        foreach (FieldInfo f in typeof(lanvaza_aircraft_ai).GetFields())
-        {
-            Assert.Equal(f.GetValue(config), tree.GetVariable(f.Name).GetValue());
-        }
+        foreach (FieldInfo f in typeof(lanvaza_aircraft_ai).GetFields()) Assert.Equal(f.GetValue(config), tree.GetVariable(f.Name).GetValue());
         player.CharacterData.position = new IntVector2(config.CheckRadius * 1000 + 1, 0);
         Assert.Empty(Turn());
     }
 
     [Fact]
-    public void BossTreeSendsItsMonsterActionEachTurn()
+    public void BossTreeSendsMonsterActionEachTurn()
     {
         lanvaza_boss_ai config = ConfigData.Instance.lanvaza_boss_ais[0];
         Monster boss = Mon(0, 0, 100);
@@ -107,7 +98,7 @@ public class BehaviorTreeTests
     }
 
     [Fact]
-    public void CalEscapeDirRunsFromOneEnemyThroughTheWidestGapOfSeveral()
+    public void CalEscapeDirRunsFromOneOrThroughWidestGap()
     {
         Tree(Air(2, 0, 0), "CalEscapeDir, WalkTo", "CheckRadius", 3);
         Aircraft e1 = Air(1, 1000, 100);
@@ -120,15 +111,12 @@ public class BehaviorTreeTests
         e2.CharacterData.position = new IntVector2(1000, -2000);
         Aircraft e3 = Air(4, -2000, 1000);
         Assert.Equal((45, 11), Dir(Turn()));
-        foreach (Aircraft e in new[] { e1, e2, e3 })
-        {
-            e.CharacterData.position = new IntVector2(3001, 0);
-        }
+        foreach (Aircraft e in new[] { e1, e2, e3 }) e.CharacterData.position = new IntVector2(3001, 0);
         Assert.Empty(Turn());
     }
 
     [Fact]
-    public void SelectFightTargetPrefersShownAircraftThenLowerHpAndRollsToEscapeFromThree()
+    public void SelectFightTargetAircraftFirstLowerHpEscapeRoll()
     {
         BehaviorTree tree = Tree(Air(2, 0, 0), "SelectFightTarget OutputTarget:Target, WalkTo MoveToTarget:Target", "CheckRadius", 3, "EscapePercent", 0);
         Aircraft a1 = Air(1, 0, 1000);
@@ -146,7 +134,7 @@ public class BehaviorTreeTests
     }
 
     [Fact]
-    public void HpRulesCompareHealthWithTheTargetAndTheLowHealthMark()
+    public void HpRules()
     {
         Aircraft bot = Air(2, 0, 0, 800), enemy = Air(1, 1000, 0, 500);
         BehaviorTree tree = Tree(bot, "CanBeatEnemy, IsCharacterHpAdvantage, WalkTo MoveToTarget:Target", "Target", enemy, "HpPercent", 30);
@@ -170,22 +158,19 @@ public class BehaviorTreeTests
     }
 
     [Fact]
-    public void IntervalAndCanExitEscapeStatePassOnceTheirTimeHasRunUp()
+    public void IntervalAndCanExitEscapeStateOverTurns()
     {
         Aircraft target = Air(1, 1000, 0);
         Tree(Air(2, 0, 0), "Interval, WalkTo MoveToTarget:Target", "Target", target, "IntervalTime", 200);
         Tree(Air(3, 0, 0), "CanExitEscapeState, WalkTo MoveToTarget:Target", "Target", target, "MaxTime", 200);
         List<string> passed = new List<string>();
-        for (int turn = 1; turn <= 12; turn++)
-        {
-            passed.AddRange(Turn().Select(a => a.PlayerID + "@" + turn));
-        }
+        for (int turn = 1; turn <= 12; turn++) passed.AddRange(Turn().Select(a => a.PlayerID + "@" + turn));
         // 66 ms a turn: the first turn only takes the baseline, the sixth has 264 >= 200, then anew.
         Assert.Equal(new[] { "2@6", "3@6", "2@12", "3@12" }, passed);
     }
 
     [Fact]
-    public void CanFindWallSeesEachEdgeWithinCheckRadius()
+    public void CanFindWallPerEdge()
     {
         Aircraft bot = Air(2, 0, 0);
         Tree(bot, "CanFindWall, WalkTo MoveToTarget:Target", "Target", Air(1, 50000, 50000), "CheckRadius", 2);
@@ -197,7 +182,7 @@ public class BehaviorTreeTests
     }
 
     [Fact]
-    public void CalWalkDirByAngleRangeKeepsEachTypeInItsRange()
+    public void CalWalkDirByAngleRangePerType()
     {
         BehaviorTree tree = Tree(Air(2, 0, 0), "CalWalkDirByAngleRange OutputMoveDir:MoveDir, WalkTo");
         Func<AIAircraftAction, bool>[] inRange = { a => true, a => a.Y >= 0, a => a.Y <= 0, a => a.X <= 0, a => a.X >= 0 };
@@ -205,20 +190,17 @@ public class BehaviorTreeTests
         {
             tree.SetVariableValue("InputDirType", type);
             List<AIAircraftAction> actions = Turn(20);
-            // Out of range, the direction stays zero (cleared by WalkTo), so nothing is sent.
+            // Out of range the direction stays zero (WalkTo cleared it): WalkTo fails, sends nothing.
             Assert.True(type == 5 ? actions.Count == 0 : actions.Count > 15 && actions.All(inRange[type]));
         }
     }
 
     [Fact]
-    public void TargetAliveZeroChanceResetWhenDieAndZeroWalk()
+    public void IsTargetAliveZeroChanceAndResetWhenDie()
     {
         Aircraft bot = Air(2, 0, 0), enemy = Air(1, 1000, 0);
         Monster monster = Mon(0, 1000, 100);
-        BehaviorTree tree = Tree(bot, "WalkTo");
-        Assert.Empty(Turn());
-        Object.Destroy(tree);
-        tree = Tree(bot, "IsTargetAlive, WalkTo MoveToTarget:Target");
+        BehaviorTree tree = Tree(bot, "IsTargetAlive, WalkTo MoveToTarget:Target");
         Assert.Empty(Turn());
         tree.SetVariableValue("Target", enemy);
         Assert.Single(Turn());

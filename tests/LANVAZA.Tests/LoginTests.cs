@@ -74,11 +74,11 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
-    public void GameMainOpensLoginWithBackgroundAndDownloadAfterTheServerList()
+    public async Task GameMainOpensLoginWithBackgroundAndDownloadAfterTheServerList()
     {
         Task<string> request = Answer("200 OK", Records("{\"id\":1,\"runtime_state\":0},{\"id\":2,\"runtime_state\":100}"));
         StartGame(20);
-        Assert.Equal("GET http://center.game.example:8003/ HTTP/1.1", request.Result);
+        Assert.Equal("GET http://center.game.example:8003/ HTTP/1.1", await request);
         Assert.Equal(new[] { "UI_Login_Background", "UI_Download", "UI_Login" }, ShownUIs());
         Assert.True(UnityEngine.Object.FindObjectOfType<AgoraGamingManager>().Initialized);
         Assert.Equal(2, CenterService.Instance.CurrentServer.id);
@@ -104,7 +104,7 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
-    public void FailedRequestShowsTheRetryBoxOnlyOnceAllThreeHaveCompleted()
+    public async Task FailedRequestShowsTheRetryBoxOnlyOnceAllThreeHaveCompleted()
     {
         // Failed before the UI cache is pushed: nothing listens at the proxy address.
         center.Stop();
@@ -123,7 +123,7 @@ public class LoginTests : IDisposable
         StartGame(20);
         Assert.False(UIManager.Instance.HasOpen(MessageBox));
         release.SetResult();
-        request.Wait();
+        await request;
         Host.RunFrames(3);
         Transform box = UIManager.Instance.transform.Find("UI_MessageBox");
         Assert.Equal("请求服务器列表失败", box.Find("Content").GetComponent<Text>().text);

@@ -6,7 +6,7 @@ using LANVAZA.UI;
 using UnityEngine;
 using Xunit;
 
-public class TriggerTests
+public class TriggerTests : System.IDisposable
 {
     const int T = CharacterManager.LockstepTurnLength;
     static readonly battle_area Area = new battle_area { left = -2000, right = 2000, top = 1000, bottom = -1000 };
@@ -23,6 +23,11 @@ public class TriggerTests
             observer.AddMethod(message, m => sent.Add(new KeyValuePair<string, List<object>>(message, (List<object>)((IMessage)m).Body)));
         }
         observer.RegisterMessage();
+    }
+
+    public void Dispose()
+    {
+        observer.RemoveMessage();
     }
 
     // An aircraft made as the battle makes it; with triggers, the lockstep checks them.
