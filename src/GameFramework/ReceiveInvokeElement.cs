@@ -13,9 +13,14 @@ namespace GameFramework
 
         readonly TcpReceiveMsgFactory factory;
 
+        /// <summary>
+        /// Made on the main thread (GameStateLogin.Enter), which also makes the thread pool manager
+        /// here: its first use otherwise comes from a network thread, which must not touch the scene.
+        /// </summary>
         public ReceiveInvokeElement(TcpReceiveMsgFactory factory)
         {
             this.factory = factory;
+            _ = Singleton<ThreadPoolManager>.Instance;
         }
 
         /// <summary>

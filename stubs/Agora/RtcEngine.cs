@@ -104,6 +104,10 @@ namespace agora_gaming_rtc
         /// The one engine, made the first time.
         public static IRtcEngineForGaming getEngine(string appId) => engine ??= new RtcEngineForGaming();
 
+        /// For tests only: the next getEngine makes a new engine, as a new run of the game would
+        /// (each test's scene makes its own AgoraGamingManager, which subscribes once).
+        internal static void Destroy() => engine = null;
+
         public static string GetSdkVersion() => "stand-in 1.0";
 
         public static string GetErrorDescription(int code) => code == 0 ? "no error" : "error " + code;

@@ -25,13 +25,13 @@ public class BehaviorTreeTests
         Facade.Instance.SendMessageCommand("LOCKSTEP_GAME_START");
     }
 
-    // An aircraft made as the battle makes it (faction = id, Hp 1000), at a position (x1000).
+    // An aircraft (faction = id, Hp 1000) at a position (x1000); Area is its live area.
     static Aircraft Air(int id, int x, int y, int hp = 1000)
     {
         Aircraft a = CharacterManager.Instance.CreateCharacter<Aircraft>(new GameObject());
         a.CharacterData.InitIdentity(id, id, "Aircraft");
         a.CharacterData.InitConfigData(Area, Area, 0, null, null);
-        a.CharacterData.InitAttributeData(null, null, new[] { new lanvaza_aircraft_level { hp = 1000 } }, null, null, null);
+        a.CharacterData.attribute.Hp = 1000;
         a.CharacterData.attribute.currHp = hp;
         a.CharacterData.position = new IntVector2(x, y);
         a.InitCompleted();

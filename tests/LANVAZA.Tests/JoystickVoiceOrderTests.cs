@@ -20,6 +20,7 @@ public class JoystickVoiceOrderTests
     {
         TestScene.Reset();
         StorePaymentService.Pays = false;
+        agora_gaming_rtc.RtcEngineForGaming.Destroy();
     }
 
     // ---- joystick: the host's event system calls the handlers with screen positions ----

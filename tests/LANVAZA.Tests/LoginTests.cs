@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using GameFramework;
 using LANVAZA;
@@ -62,10 +63,19 @@ public class LoginTests : IDisposable
         return "{\"status\":true,\"data\":{\"records\":[" + records + "]}}";
     }
 
-    static void StartGame(int frames)
+    /// <summary>
+    /// Runs frames until the center service's request has been answered, then one more second.
+    /// </summary>
+    static void StartGame(Task answered)
     {
         new GameObject("GameMain").AddComponent<GameMain>();
-        Host.RunFrames(frames);
+        Assert.True(RunUntil(() => answered.IsCompleted));
+        Host.RunFrames(30);
+    }
+
+    static bool RunUntil(Func<bool> done)
+    {
+        return SpinWait.SpinUntil(() => { Host.RunFrames(1); return done(); }, 5000);
     }
 
     static string[] ShownUIs()
@@ -77,7 +87,7 @@ public class LoginTests : IDisposable
     public async Task GameMainOpensLoginWithBackgroundAndDownloadAfterTheServerList()
     {
         Task<string> request = Answer("200 OK", Records("{\"id\":1,\"runtime_state\":0},{\"id\":2,\"runtime_state\":100}"));
-        StartGame(20);
+        StartGame(request);
         Assert.Equal("GET http://center.game.example:8003/ HTTP/1.1", await request);
         Assert.Equal(new[] { "UI_Login_Background", "UI_Download", "UI_Login" }, ShownUIs());
         Assert.True(UnityEngine.Object.FindObjectOfType<AgoraGamingManager>().Initialized);
@@ -89,8 +99,7 @@ public class LoginTests : IDisposable
     [InlineData("{\"id\":7,\"runtime_state\":0},{\"id\":9,\"runtime_state\":0},{\"id\":2,\"runtime_state\":0}", 9)]
     public void ChosenServerIsTheFirstReadyAfterSortingElseTheHighestId(string records, int chosen)
     {
-        Answer("200 OK", Records(records));
-        StartGame(20);
+        StartGame(Answer("200 OK", Records(records)));
         Assert.Equal(chosen, CenterService.Instance.CurrentServer.id);
         Assert.True(UIManager.Instance.HasOpen(Login));
     }
@@ -98,8 +107,7 @@ public class LoginTests : IDisposable
     [Fact]
     public void EmptyServerListOpensNeitherLoginNorTheRetryBox()
     {
-        Answer("200 OK", Records(""));
-        StartGame(20);
+        StartGame(Answer("200 OK", Records("")));
         Assert.Equal(new[] { "UI_Login_Background", "UI_Download" }, ShownUIs());
     }
 
@@ -108,10 +116,10 @@ public class LoginTests : IDisposable
     {
         // Failed before the UI cache is pushed: nothing listens at the proxy address.
         center.Stop();
-        StartGame(2);
+        new GameObject("GameMain").AddComponent<GameMain>();
+        Host.RunFrames(2);
         Assert.False(UIManager.Instance.HasOpen(MessageBox));
-        Host.RunFrames(20);
-        Assert.True(UIManager.Instance.HasOpen(MessageBox));
+        Assert.True(RunUntil(() => UIManager.Instance.HasOpen(MessageBox)));
         Assert.False(UIManager.Instance.HasOpen(Login));
 
         // Failed after the UI cache and the download: the box waits for the answer.
@@ -120,11 +128,11 @@ public class LoginTests : IDisposable
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)center.LocalEndpoint).Port);
         var release = new TaskCompletionSource();
         Task<string> request = Answer("500 Internal Server Error", "", release.Task);
-        StartGame(20);
+        StartGame(Task.CompletedTask);
         Assert.False(UIManager.Instance.HasOpen(MessageBox));
         release.SetResult();
         await request;
-        Host.RunFrames(3);
+        Assert.True(RunUntil(() => UIManager.Instance.HasOpen(MessageBox)));
         Transform box = UIManager.Instance.transform.Find("UI_MessageBox");
         Assert.Equal("请求服务器列表失败", box.Find("Content").GetComponent<Text>().text);
         Assert.Equal("retry", box.Find("ConfirmButton/Text").GetComponent<Text>().text);

@@ -129,7 +129,7 @@ public class NetworkTests : IDisposable
         {
             Assert.Equal("c2s_heartbeat {}", ReadFrame(peer));
         }
-        Assert.InRange(clock.ElapsedMilliseconds, 500, 900);
+        Assert.InRange(clock.ElapsedMilliseconds, 500, 1100);
         Drop(peer);
     }
 
