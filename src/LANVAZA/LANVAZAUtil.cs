@@ -13,6 +13,7 @@ namespace LANVAZA
         public static void ClearGameCache()
         {
             Singleton<CharacterManager>.Instance.Clear();
+            Singleton<PoolManager>.Instance.Clear();
         }
 
         public static T Find<T>(T[] array, Predicate<T> match)
