@@ -241,15 +241,9 @@ public class BattleTests : IDisposable
         TextWriter console = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
-        try
-        {
-            Enter(BattleMode.Chaos);
-            RunUntil(() => GameData.BattleStateData.LoadingCompeleted);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        Enter(BattleMode.Chaos);
+        RunUntil(() => GameData.BattleStateData.LoadingCompeleted);
+        Console.SetOut(console);
         Assert.Contains("Error: can not load Asset Assets/missing_skin.prefab", log.ToString());
         Assert.Contains("Error: can not load Asset POOL_BATTLE_BULLETAssets/missing_bullet.prefab", log.ToString());
         Assert.Equal(9, Pools().Length);
