@@ -23,8 +23,7 @@ public class JoystickVoiceOrderTests
         agora_gaming_rtc.RtcEngineForGaming.Destroy();
     }
 
-    // ---- joystick: the host's event system calls the handlers with screen positions ----
-
+    // The host's event system calls the joystick's handlers with screen positions.
     static PointerEventData At(float x, float y)
     {
         return new PointerEventData { position = new Vector2(x, y) };
@@ -37,7 +36,7 @@ public class JoystickVoiceOrderTests
         UIManager.Instance.OpenUI(Battle);
         Host.RunFrames(1);
         var observer = new Observer();
-        observer.AddMethod("CHARACTER_NOTIFY_BY_ID", m => sent.Add((object[])((IMessage)m).Body));
+        observer.AddMethod("CHARACTER_NOTIFY_BY_ID", m => sent.Add(((IMessage)m).Body as object[]));
         observer.RegisterMessage();
         JoystickController joystick = UIManager.Instance.transform.Find("UI_Battle/Joystick").GetComponent<JoystickController>();
         Vector3 local = joystick.transform.localPosition;
@@ -45,9 +44,9 @@ public class JoystickVoiceOrderTests
         return joystick;
     }
 
-    static void Near(Vector2 expected, object actual)
+    static void Near(Vector2 expected, Vector2 actual)
     {
-        Assert.True((expected - (Vector2)actual).magnitude < 0.01f, expected + " != " + actual);
+        Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
     }
 
     [Fact]
@@ -59,10 +58,10 @@ public class JoystickVoiceOrderTests
         joystick.OnDrag(At(c.x + 40, c.y + 40));
         joystick.OnDrag(At(c.x + 1000, c.y));
         Assert.Equal(new object[] { 1, "JOYSTICK_DRAG", 1, "JOYSTICK_MOVE", 1, "JOYSTICK_DRAG" }, sent.SelectMany(b => b.Take(2)));
-        Near(new Vector2(30, 40), sent[0][2]);
-        Near(new Vector2(30, 40), sent[1][2]);
+        Near(new Vector2(30, 40), (Vector2)sent[0][2]);
+        Near(new Vector2(30, 40), (Vector2)sent[1][2]);
         float radius = joystick.GetComponent<RectTransform>().sizeDelta.x / 2;
-        Near(new Vector2(radius, 0), sent[2][2]);
+        Near(new Vector2(radius, 0), (Vector2)sent[2][2]);
         Transform thumb = joystick.transform.Find("Thumb");
         Near(new Vector2(radius, 0), thumb.localPosition);
 
@@ -95,8 +94,7 @@ public class JoystickVoiceOrderTests
         Assert.Equal(4, sent.Count);
     }
 
-    // ---- wing planes: a seat with two wing-plane levels, as CreateAircrafts builds them ----
-
+    // A seat with two wing-plane levels, built as CreateAircrafts builds them.
     static (Transform aircraft, Transform[] slots, Transform[] planes) WingPlanes()
     {
         Transform layer = new GameObject("Layer0", typeof(RectTransform)).transform;
@@ -138,8 +136,6 @@ public class JoystickVoiceOrderTests
         Host.RunFrames(1);
         Assert.Equal(slots[0].position, planes[0].position);
     }
-
-    // ---- voice chat: from GameMain's start ----
 
     static string Voice(Action<StringWriter> run)
     {
@@ -193,8 +189,6 @@ public class JoystickVoiceOrderTests
             log.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("tap joinChannel")));
     }
 
-    // ---- purchase orders ----
-
     [Fact]
     public void OrderIsUnpaidUnlessTheServiceIsSetToPay()
     {
@@ -224,7 +218,7 @@ public class JoystickVoiceOrderTests
     {
         protected override void SendRequest(Action<int, string> iOnResponsedCallback)
         {
-            iOnResponsedCallback(2, "order-x");
+            iOnResponsedCallback(2, "x");
         }
     }
 
@@ -237,6 +231,6 @@ public class JoystickVoiceOrderTests
         action.init(3, "gold_100", 1);
         action.Execute();
         Assert.Null(reported);
-        Assert.Equal("order-x", action.OrderID);
+        Assert.Equal("x", action.OrderID);
     }
 }

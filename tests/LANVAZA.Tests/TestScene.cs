@@ -1,4 +1,6 @@
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using System.Reflection;
 using UnityEngine;
 using LANVAZA;
@@ -29,5 +31,8 @@ public static class TestScene
         ConfigData.LoadConfigData();
         // A new game-server connection: no last address, no session.
         typeof(GameFramework.TcpSocketManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new GameFramework.TcpSocketManager());
+        // The center service's requests stay on this machine: a closed loopback port, unless a test
+        // points the proxy at its own listener.
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
     }
 }
