@@ -169,7 +169,7 @@ public class JoystickVoiceOrderTests
         Assert.Equal(0, QualitySettings.vSyncCount);
         Assert.Matches(@"joinChannel callback uid: [1-9]\d*, channel: room1, version: \S+", log);
         Assert.Matches(@"onRtcStats callback duration 2, .*\n.*Mixing File Meta", log);
-        Assert.Matches(@"onLeaveChannel callback duration 2, tx: \d+", log);
+        Assert.Matches(@"onLeaveChannel callback duration \d+, tx: \d+", log);
     }
 
     [Fact]

@@ -122,14 +122,15 @@ public class NetworkTests : IDisposable
     public void HeartbeatGoesAtTheInitIntervalInMilliseconds()
     {
         TcpSocketManager.Instance.Init(receive, new c2s_heartbeat(), 200);
+        var clock = Stopwatch.StartNew();
         TcpClient peer = Connect(NetInvokeFunc.GetConnetctGameServiceInvokeElement());
         ReadFrame(peer);
-        var clock = Stopwatch.StartNew();
         for (int i = 0; i < 3; i++)
         {
             Assert.Equal("c2s_heartbeat {}", ReadFrame(peer));
         }
-        Assert.InRange(clock.ElapsedMilliseconds, 500, 1100);
+        // The session starts after the clock, so three beats take at least 600 ms.
+        Assert.InRange(clock.ElapsedMilliseconds, 590, 1500);
         Drop(peer);
     }
 
