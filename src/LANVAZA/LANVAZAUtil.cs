@@ -32,22 +32,12 @@ namespace LANVAZA
         /// </summary>
         public static Sprite SetAircraftAvatar(Image image, int aircraftId)
         {
-            Sprite sprite = LoadAssetManager.Instance.LoadAsset<Sprite>(Find(ConfigData.Instance.lanvaza_aircrafts, c => c.id == aircraftId).avatar);
-            if (image != null)
-            {
-                image.sprite = sprite;
-            }
-            return sprite;
+            return SetSprite(image, Find(ConfigData.Instance.lanvaza_aircrafts, c => c.id == aircraftId).avatar);
         }
 
         public static Sprite SetAircraftGirl(Image image, int aircraftId)
         {
-            Sprite sprite = LoadAssetManager.Instance.LoadAsset<Sprite>(Find(ConfigData.Instance.lanvaza_aircrafts, c => c.id == aircraftId).girl);
-            if (image != null)
-            {
-                image.sprite = sprite;
-            }
-            return sprite;
+            return SetSprite(image, Find(ConfigData.Instance.lanvaza_aircrafts, c => c.id == aircraftId).girl);
         }
 
         /// <summary>
@@ -55,7 +45,17 @@ namespace LANVAZA
         /// </summary>
         public static void SetMoneyIcon(Image image, int moneyType)
         {
-            image.sprite = LoadAssetManager.Instance.LoadAsset<Sprite>("Assets/LANVAZA/UI/Hangar/Resources/Hangar/money_" + moneyType + ".png");
+            SetSprite(image, "Assets/LANVAZA/UI/Hangar/Resources/Hangar/money_" + moneyType + ".png");
+        }
+
+        static Sprite SetSprite(Image image, string assetPath)
+        {
+            Sprite sprite = LoadAssetManager.Instance.LoadAsset<Sprite>(assetPath);
+            if (image != null)
+            {
+                image.sprite = sprite;
+            }
+            return sprite;
         }
     }
 }
