@@ -1,7 +1,8 @@
 namespace LANVAZA
 {
     /// <summary>
-    /// The player's profile: empty until the server's replies fill it.
+    /// The player's profile: empty until the server's s2c_player_profile reply fills it
+    /// (TcpReceiveMsgFactory).
     /// </summary>
     public class ProfileData
     {

@@ -2,7 +2,10 @@
 // each request line and answers every request, whatever its path, with servers.json (the game's
 // URL reaches it through http_proxy=http://127.0.0.1:8003, so the target is an absolute URL). The
 // game server (TCP, port 8004) accepts the game's connections and prints each frame received
-// (4-byte big-endian length, then UTF-8 "name\nJSON body") as one line; it sends nothing.
+// (4-byte big-endian length, then UTF-8 "name\nJSON body") as one line. It keeps no state: it
+// answers the profile and rank requests with profile.json and ranks.json, a buy request with
+// UnlockSuccess and a use request with UseSuccess (each carrying the request's body), in the
+// same frame format.
 using System;
 using System.Buffers.Binary;
 using System.IO;
@@ -65,6 +68,21 @@ static void ReadFrames(TcpClient client)
                 string text = Encoding.UTF8.GetString(frame);
                 int newline = text.IndexOf('\n');
                 Console.WriteLine(text.Substring(0, newline) + " " + text.Substring(newline + 1));
+                string reply = text.Substring(0, newline) switch
+                {
+                    "c2s_player_profile" => "s2c_player_profile\n" + File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "profile.json")),
+                    "c2s_rank_svc_team_rank" => "s2c_rank_svc_team_rank\n" + File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ranks.json")),
+                    "c2s_aircraft_buy_aircraft" => "UnlockSuccess" + text.Substring(newline),
+                    "c2s_aircraft_use_aircraft" => "UseSuccess" + text.Substring(newline),
+                    _ => null,
+                };
+                if (reply != null)
+                {
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
+                    BinaryPrimitives.WriteInt32BigEndian(length, bytes.Length);
+                    stream.Write(length);
+                    stream.Write(bytes);
+                }
             }
         }
         catch (IOException)

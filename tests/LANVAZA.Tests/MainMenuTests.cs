@@ -5,9 +5,11 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using GameFramework;
 using LANVAZA;
 using LANVAZA.GameState;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -21,10 +23,16 @@ public class MainMenuTests : IDisposable
     readonly TcpClient peer;
     readonly Observer observer = new Observer();
     readonly List<object> bodies = new List<object>();
+    int refreshes;
 
     public MainMenuTests()
     {
         TestScene.Reset();
+        observer.AddMethod("UpdateLoadingProgress", Record);
+        observer.AddMethod("SetCurStorePage", Record);
+        observer.AddMethod("RefreshHangarMainView", (object m) => refreshes++);
+        observer.AddMethod("RefreshCurView", (object m) => refreshes++);
+        observer.RegisterMessage();
         // The game-server connection as the login screen makes it.
         server.Start();
         TcpSocketManager.Instance.Init(new ReceiveInvokeElement(new TcpReceiveMsgFactory()), new c2s_heartbeat(), 4000);
@@ -32,12 +40,7 @@ public class MainMenuTests : IDisposable
         peer = server.AcceptTcpClient();
         peer.ReceiveTimeout = 5000;
         Assert.StartsWith("c2s_login_handshake", ReadFrame());
-
-        ProfileData.Instance.ProfilePlayer = new ProfilePlayer { cur_aircraft_id = 1, gold = 100 };
-        ProfileData.Instance.ProfileAircrafts = new[] { new ProfileAircraft { id = 1 } };
-        observer.AddMethod("UpdateLoadingProgress", Record);
-        observer.AddMethod("SetCurStorePage", Record);
-        observer.RegisterMessage();
+        Reply("s2c_player_profile", "{\"ProfilePlayer\":{\"cur_aircraft_id\":1,\"gold\":100},\"ProfileAircrafts\":[{\"id\":1}]}");
     }
 
     void Record(object message) => bodies.Add(((IMessage)message).Body);
@@ -58,6 +61,16 @@ public class MainMenuTests : IDisposable
         peer.GetStream().ReadExactly(frame);
         string text = Encoding.UTF8.GetString(frame).Replace('\n', ' ');
         return text.StartsWith("c2s_heartbeat") ? ReadFrame() : text;
+    }
+
+    // The server's reply frame, received and handled on the main thread.
+    void Reply(string name, string body)
+    {
+        byte[] frame = Encoding.UTF8.GetBytes("...." + name + "\n" + body);
+        BinaryPrimitives.WriteInt32BigEndian(frame, frame.Length - 4);
+        peer.GetStream().Write(frame);
+        int before = refreshes;
+        Assert.True(SpinWait.SpinUntil(() => { Host.RunFrames(1); return refreshes > before; }, 5000));
     }
 
     static Transform UI(string name) => UIManager.Instance.transform.Find(name);
@@ -159,20 +172,27 @@ public class MainMenuTests : IDisposable
         Click(box, "ConfirmButton");
         Assert.False(box.gameObject.activeSelf);
 
-        // The buy reply adds the aircraft to the profile and refreshes the hangar.
-        ProfileData.Instance.ProfileAircrafts = new[] { new ProfileAircraft { id = 1 }, new ProfileAircraft { id = 2 } };
-        Facade.Instance.SendMessageCommand("RefreshHangarMainView");
+        // A profile reply with the aircraft bought refreshes the hangar.
+        Reply("s2c_player_profile", "{\"ProfilePlayer\":{\"cur_aircraft_id\":1},\"ProfileAircrafts\":[{\"id\":1},{\"id\":2}]}");
         Click(list, "aircraft1");
         Assert.False(Active(list, "aircraft1/Lock") || Active(ui, "Center/DesButton") || Active(ui, "Center/Money/icon"));
         Click(ui, "Center/FightButton");
         Assert.Equal("c2s_aircraft_use_aircraft {\"aircraft_id\":2}", ReadFrame());
+
+        // With an empty profile every aircraft is for sale, the first one too.
+        Reply("s2c_player_profile", "{\"ProfilePlayer\":{},\"ProfileAircrafts\":[]}");
+        Click(list, "aircraft0");
+        Assert.Equal(new[] { "money_1", "30", "0" }, new[] { SpriteOf(ui, "Center/Money/icon"), TextOf(ui, "Center/Money/Num"), TextOf(ui, "Top/BG/Glod/Num") });
+        Assert.True(Active(list, "aircraft0/Lock") && Active(ui, "Center/DesButton"));
     }
 
-    static void ShowRanks(int rows, int myRank)
+    void ShowRanks(int rows, int myRank)
     {
-        GameData.MainMenuStateData.RankInfo = Enumerable.Range(1, rows).Select(i => new rankInfo { score = 1000 - i, nickname = "p" + i, max_score = 2000 - i, max_rank = i }).ToArray();
-        GameData.MainMenuStateData.MyRankInfo = new myRankInfo { rank = myRank, score = 90, nickname = "me", max_score = 120, max_rank = 4 };
-        Facade.Instance.SendMessageCommand("RefreshCurView");
+        Reply("s2c_rank_svc_team_rank", JsonConvert.SerializeObject(new
+        {
+            RankInfo = Enumerable.Range(1, rows).Select(i => new { score = 1000 - i, nickname = "p" + i, max_score = 2000 - i, max_rank = i }),
+            MyRankInfo = new { rank = myRank, score = 90, nickname = "me", max_score = 120, max_rank = 4 },
+        }));
     }
 
     static string[] RowTexts(Transform row) => new[] { "score", "name", "max_score", "max_rank" }.Select(n => TextOf(row, n)).ToArray();
