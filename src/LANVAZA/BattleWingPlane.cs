@@ -28,7 +28,14 @@ namespace LANVAZA
                     slot = child;
                 }
             }
-            GameObject model = Object.Instantiate(Singleton<LoadAssetManager>.Instance.LoadAsset<GameObject>(config.asset));
+            // A model that did not load (CreateSkinPool has logged it) leaves the wing plane without
+            // one, and the battle's build goes on.
+            GameObject asset = Singleton<LoadAssetManager>.Instance.LoadAsset<GameObject>(config.asset);
+            if (asset == null)
+            {
+                return;
+            }
+            GameObject model = Object.Instantiate(asset);
             model.transform.SetParent(aircraft.transform.parent);
             model.transform.localScale = Vector3.one;
             WingPlaneFollowController follow = model.AddComponent<WingPlaneFollowController>();

@@ -1,6 +1,5 @@
 using System;
 using System.Buffers.Binary;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -202,10 +201,9 @@ public class BattleTests : IDisposable
     {
         Connect();
         Enter(BattleMode.Team);
-        Assert.True(UIManager.Instance.HasOpen(UI + "TeamMatching/Resources/TeamMatching/UI_TeamMatching_Loading.prefab"));
-        // The team loading view that would run the routine is not part of the game's code.
-        UIManager.Instance.StartCoroutine((IEnumerator)sent.Single(m => m.Name == "StartLoading").Body);
+        const string TeamLoading = UI + "TeamMatching/Resources/TeamMatching/UI_TeamMatching_Loading.prefab";
         RunUntil(() => GameData.BattleStateData.LoadingCompeleted);
+        Assert.Equal("100%", UIManager.Instance.transform.Find("UI_TeamMatching_Loading/Seats/2/percent").GetComponent<Text>().text);
 
         int[] percents = FramesUntil("c2s_team_room_end_loading").Where(f => f.StartsWith("c2s_team_room_loading_progress"))
             .Select(f => int.Parse(f.Split(':')[1].TrimEnd('}'))).ToArray();
@@ -215,6 +213,9 @@ public class BattleTests : IDisposable
         Assert.All(bots, m => Assert.Equal(2, m.Body));
         Assert.Equal(percents, bots.Select(m => (int)m.Type));
         Assert.Equal(-1700000, All<Aircraft>()[0].CharacterData.position.x);
+        GameData.BattleStateData.FightBegin = true;
+        Assert.False(UIManager.Instance.HasOpen(TeamLoading) || UIManager.Instance.HasOpen(UI + "Loading/Resources/Loading/UI_Loading_Background.prefab"));
+        Assert.Equal(new[] { "LOCKSTEP_GAME_START", "BattleInitCompleted" }, Starts());
     }
 
     [Fact]
@@ -238,6 +239,7 @@ public class BattleTests : IDisposable
     {
         ConfigData.Instance.lanvaza_skin_levels[1].battle_asset = "Assets/missing_skin.prefab";
         ConfigData.Instance.lanvaza_skill_bullets[1].asset = "Assets/missing_bullet.prefab";
+        ConfigData.Instance.lanvaza_wingplane_levels[0].asset = "Assets/missing_wingplane.prefab";
         TextWriter console = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
@@ -246,7 +248,9 @@ public class BattleTests : IDisposable
         Console.SetOut(console);
         Assert.Contains("Error: can not load Asset Assets/missing_skin.prefab", log.ToString());
         Assert.Contains("Error: can not load Asset POOL_BATTLE_BULLETAssets/missing_bullet.prefab", log.ToString());
-        Assert.Equal(9, Pools().Length);
+        Assert.Contains("Error: can not load Asset Assets/missing_wingplane.prefab", log.ToString());
+        Assert.Equal(new[] { "AIRCRAFT_BOOM", "MONSTER_BOOM" }, Pools().Where(p => p.EndsWith("_BOOM")));
+        Assert.Equal(8, Pools().Length);
         Assert.Equal(new[] { 2, 9 }, new[] { All<Aircraft>().Count, All<Medicine>().Count });
     }
 }
