@@ -67,8 +67,9 @@ static void ReadFrames(TcpClient client)
                 stream.ReadExactly(frame);
                 string text = Encoding.UTF8.GetString(frame);
                 int newline = text.IndexOf('\n');
-                Console.WriteLine(text.Substring(0, newline) + " " + text.Substring(newline + 1));
-                string reply = text.Substring(0, newline) switch
+                string name = text.Substring(0, newline);
+                Console.WriteLine(name + " " + text.Substring(newline + 1));
+                string reply = name switch
                 {
                     "c2s_player_profile" => "s2c_player_profile\n" + File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "profile.json")),
                     "c2s_rank_svc_team_rank" => "s2c_rank_svc_team_rank\n" + File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ranks.json")),
