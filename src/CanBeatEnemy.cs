@@ -17,7 +17,7 @@ public class CanBeatEnemy : CharacterBehaviorConditional<LANVAZA.Aircraft>
     public SharedInt DisadvantageEscapePercent;
     public override TaskStatus OnUpdate()
     {
-        if (Target != null)
+        if (Target != null && Target.Value != null)
         {
             int targetHp = 0;
             switch (Target.Value.CharacterData.type)

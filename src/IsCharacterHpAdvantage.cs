@@ -16,7 +16,7 @@ public class IsCharacterHpAdvantage : CharacterBehaviorConditional<Aircraft>
     public override TaskStatus OnUpdate()
     {
         int targetCurHp = 0, targetHp = 0;
-        if (Target != null)
+        if (Target != null && Target.Value != null)
         {
             switch (Target.Value.CharacterData.type)
             {

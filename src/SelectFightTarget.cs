@@ -48,6 +48,8 @@ public class SelectFightTarget : CharacterBehaviorAction<LANVAZA.Aircraft>
         {
             if (dangerTarget.Count > 0)
                 OutputTarget.Value = dangerTarget[0];
+            else
+                OutputTarget.Value = null;
         }
         else if (targets.Count == 1)
         {

@@ -131,6 +131,10 @@ public class BehaviorTreeTests
         tree.SetVariableValue("EscapePercent", 100);
         Assert.Empty(Turn());
         Assert.Same(a3, tree.GetVariable("Target").GetValue());
+        // None in range: the old target is cleared and the task fails.
+        tree.SetVariableValue("CheckRadius", 0);
+        Assert.Empty(Turn());
+        Assert.Null(tree.GetVariable("Target").GetValue());
     }
 
     [Fact]
@@ -154,6 +158,11 @@ public class BehaviorTreeTests
         Assert.Single(Turn());
         tree.SetVariableValue("IsInLowHealthyState", false);
         bot.CharacterData.attribute.currHp = 300;
+        Assert.Single(Turn());
+        // No target: neither rule throws, so the enemy's tree still runs this turn.
+        Object.Destroy(tree);
+        Tree(bot, "IsCharacterHpAdvantage, CanBeatEnemy");
+        Tree(enemy, "WalkTo MoveToTarget:Target", "Target", bot);
         Assert.Single(Turn());
     }
 
