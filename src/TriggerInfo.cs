@@ -309,6 +309,8 @@ public class OneKillTriggerInfo : TriggerInfoLANVAZA
             lastTriggerTime = infos[infos.Count - 1].accumulateTime;
             return true;
         }
+        uiMethodArgs[0] = infos[infos.Count - 1].killer.CharacterData.PlayerName;
+        uiMethodArgs[1] = infos[infos.Count - 1].killed.CharacterData.PlayerName;
         // Counts the kills at the end of the list whose gaps are each at most killInterval. For
         // example, times 1000, 5000, 5800, 6500 with an interval of 1000 give 3.
         int matchedCount = 1;
@@ -318,8 +320,6 @@ public class OneKillTriggerInfo : TriggerInfoLANVAZA
             {
                 break;
             }
-            uiMethodArgs[0] = infos[infos.Count - 1].killer.CharacterData.PlayerName;
-            uiMethodArgs[1] = infos[infos.Count - 1].killed.CharacterData.PlayerName;
             matchedCount++;
         }
         lastTriggerTime = infos[infos.Count - 1].accumulateTime;
@@ -345,6 +345,8 @@ public class DoubleKillsTriggerInfo : OneKillTriggerInfo
         }
 
         lastTriggerTime = infos[infos.Count - 1].accumulateTime;
+        uiMethodArgs[0] = infos[infos.Count - 1].killer.CharacterData.PlayerName;
+        uiMethodArgs[1] = infos[infos.Count - 1].killed.CharacterData.PlayerName;
         int matchedCount = 1;
         for (int i = infos.Count - 1; i > 0; i--)
         {
@@ -352,8 +354,6 @@ public class DoubleKillsTriggerInfo : OneKillTriggerInfo
             {
                 break;
             }
-            uiMethodArgs[0] = infos[infos.Count - 1].killer.CharacterData.PlayerName;
-            uiMethodArgs[1] = infos[infos.Count - 1].killed.CharacterData.PlayerName;
             matchedCount++;
         }
         return matchedCount == killCount;

@@ -167,7 +167,10 @@ public class TriggerTests : System.IDisposable
         Kill(a1, a2);
         Assert.True(Check(one, a1));
         Kill(a1, a2, interval / T + 1);
+        one = Info<OneKillTriggerInfo>(a1);
         Assert.True(Check(one, a1));
+        one.OnTrigger(a1);
+        Assert.Equal(new object[] { "One Kill!", "Ace", "Bob" }, sent.Single().Value);
         Assert.False(Check(two, a1));
         Kill(a1, a2, interval / T);
         Assert.False(Check(one, a1));
