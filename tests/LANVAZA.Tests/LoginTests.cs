@@ -104,11 +104,13 @@ public class LoginTests : IDisposable
         Assert.True(UIManager.Instance.HasOpen(Login));
     }
 
-    [Fact]
-    public void EmptyServerListOpensNeitherLoginNorTheRetryBox()
+    [Theory]
+    [InlineData("{\"status\":true,\"data\":{\"records\":[]}}")]
+    [InlineData("{\"status\":true,\"data\":null}")]
+    public void EmptyServerListShowsTheRetryBoxNotLogin(string body)
     {
-        StartGame(Answer("200 OK", Records("")));
-        Assert.Equal(new[] { "UI_Login_Background", "UI_Download" }, ShownUIs());
+        StartGame(Answer("200 OK", body));
+        Assert.Equal(new[] { "UI_Login_Background", "UI_Download", "UI_MessageBox" }, ShownUIs());
     }
 
     [Fact]

@@ -86,11 +86,10 @@ namespace LANVAZA.GameState
 
         void GetServerList(HttpStatusCode httpStatusCode)
         {
-            getServerListEnd = true;
             getServerListCode = httpStatusCode;
-            // The HTTP callback may arrive off the Unity main thread, so the UI work is queued
-            // onto the main thread. The flags are set here, before that hop.
-            GameFramework.Singleton<GameFramework.ThreadPoolManager>.Instance.QueueOnU3DThread(null, ProcessServerListResponse);
+            // The HTTP callback may arrive off the Unity main thread, so its flag is set and the UI
+            // work done on the main thread, where the other two completion paths run.
+            GameFramework.Singleton<GameFramework.ThreadPoolManager>.Instance.QueueOnU3DThread(null, (object obj) => { getServerListEnd = true; ProcessServerListResponse(obj); });
         }
 
         void DownloadCompleted()
@@ -112,10 +111,10 @@ namespace LANVAZA.GameState
             {
                 if (getServerListCode == HttpStatusCode.OK && MC.CenterService.CenterService.Instance.ServerList.status)
                 {
-                    var serverList = MC.CenterService.CenterService.Instance.ServerList.data.records;
+                    var serverList = MC.CenterService.CenterService.Instance.ServerList.data?.records;
 
-                    // If the list is empty or null, no server is chosen, the login screen is not
-                    // opened and no error dialog is shown.
+                    // If the list is empty or null, no server is chosen and the error dialog is
+                    // shown instead of the login screen.
                     if (serverList != null && serverList.Count > 0)
                     {
                         serverList.Sort(delegate (MC.CenterService.ServerList a, MC.CenterService.ServerList b)
@@ -136,6 +135,10 @@ namespace LANVAZA.GameState
                         MC.CenterService.CenterService.Instance.SetCurrentServerWithID(current.id);
 
                         UIManager.Instance.OpenUI("Assets/LANVAZA/UI/Login/Resources/Login/UI_Login.prefab", false);
+                    }
+                    else
+                    {
+                        NetInvokeFunc.RequestServerListError(getServerListCode);
                     }
                 }
                 else
