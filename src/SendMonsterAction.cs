@@ -22,11 +22,11 @@ public class SendMonsterAction : CharacterBehaviorAction<LANVAZA.Monster>
 
     public override TaskStatus OnUpdate()
     {
-        SetAircraftDir();
+        SendAction();
         return TaskStatus.Success;
     }
 
-    void SetAircraftDir()
+    void SendAction()
     {
         AIMonsterAction action = new AIMonsterAction();
         // Only three skill slots exist, so IsCastSkill must hold no more than three entries.

@@ -397,8 +397,8 @@ public class BehurtTriggerInfo : TriggerInfoLANVAZA
 
     public override bool OnCheck(CharacterLANVAZA character, int lockstepTurnLength)
     {
-        var character_aq = character as Aircraft;
-        if (!character_aq.IsAlive)
+        var aircraft = character as Aircraft;
+        if (!aircraft.IsAlive)
         {
             this.previousHp = 0;
             this.isFirstTimeCheck = true;
@@ -406,14 +406,14 @@ public class BehurtTriggerInfo : TriggerInfoLANVAZA
         }
         if (isFirstTimeCheck)
         {
-            this.previousHp = character_aq.CharacterData.attribute.currHp;
+            this.previousHp = aircraft.CharacterData.attribute.currHp;
             isFirstTimeCheck = false;
         }
         else
         {
             // Fires on any drop since the previous check, and refreshes the baseline every time.
-            bool isChecked = character_aq.CharacterData.attribute.currHp < this.previousHp;
-            this.previousHp = character_aq.CharacterData.attribute.currHp;
+            bool isChecked = aircraft.CharacterData.attribute.currHp < this.previousHp;
+            this.previousHp = aircraft.CharacterData.attribute.currHp;
             return isChecked;
         }
         return false;
@@ -434,14 +434,14 @@ public class LowHpTriggerInfo : TriggerInfoLANVAZA
 
     public override bool OnCheck(CharacterLANVAZA character, int lockstepTurnLength)
     {
-        var character_aq = character as Aircraft;
-        if (!character_aq.IsAlive)//死亡了，不需要判断。
+        var aircraft = character as Aircraft;
+        if (!aircraft.IsAlive)//死亡了，不需要判断。
         {
             return false;
         }
         // Integer compare in percent without division; for example, with Hp 2000 and a 30
         // threshold, it fires below 600.
-        return character_aq.CharacterData.attribute.currHp*100 < character_aq.CharacterData.attribute.Hp * bloodPercent;
+        return aircraft.CharacterData.attribute.currHp*100 < aircraft.CharacterData.attribute.Hp * bloodPercent;
     }
 }
 
@@ -462,29 +462,29 @@ public class CloseToWallTriggerInfo : TriggerInfoLANVAZA
 
     public override bool OnCheck(CharacterLANVAZA character, int lockstepTurnLength)
     {
-        var character_aq = character as Aircraft;
-        if (!character_aq.IsAlive)//死亡了，不需要判断。
+        var aircraft = character as Aircraft;
+        if (!aircraft.IsAlive)//死亡了，不需要判断。
         {
             return false;
         }
         // liveArea is scaled by 1000 to match position units. The edges are tested top, bottom,
         // left, right, and only the first edge within range is reported.
-        if (checkRadius * 1000L >= character_aq.CharacterData.liveArea.top * 1000L - character_aq.CharacterData.position.y)
+        if (checkRadius * 1000L >= aircraft.CharacterData.liveArea.top * 1000L - aircraft.CharacterData.position.y)
         {
             uiMethodArgs[0] = LANVAZA.UI.CloseToWallDir.Top_Tip;
             return true;
         }
-        if (checkRadius * 1000L >= character_aq.CharacterData.position.y - character_aq.CharacterData.liveArea.bottom * 1000L)
+        if (checkRadius * 1000L >= aircraft.CharacterData.position.y - aircraft.CharacterData.liveArea.bottom * 1000L)
         {
             uiMethodArgs[0] = LANVAZA.UI.CloseToWallDir.Bottom_Tip;
             return true;
         }
-        if (checkRadius * 1000L >= character_aq.CharacterData.position.x - character_aq.CharacterData.liveArea.left * 1000L)
+        if (checkRadius * 1000L >= aircraft.CharacterData.position.x - aircraft.CharacterData.liveArea.left * 1000L)
         {
             uiMethodArgs[0] = LANVAZA.UI.CloseToWallDir.Left_Tip;
             return true;
         }
-        if (checkRadius * 1000L >= character_aq.CharacterData.liveArea.right * 1000L - character_aq.CharacterData.position.x)
+        if (checkRadius * 1000L >= aircraft.CharacterData.liveArea.right * 1000L - aircraft.CharacterData.position.x)
         {
             uiMethodArgs[0] = LANVAZA.UI.CloseToWallDir.Right_Tip;
             return true;

@@ -575,41 +575,41 @@ namespace LANVAZA.GameState
             List<lanvaza_dropout_item[]> dropOutItemDatas = new List<lanvaza_dropout_item[]>();
             // 药品
             int dropOutId = SingletonPtr<ConfigData>.Instance.lanvaza_global.battle_medicine_born_area.medicine_id;
-            lanvaza_dropout ddd = LANVAZAUtil.Find(SingletonPtr<ConfigData>.Instance.lanvaza_dropouts, c => c.id == dropOutId);
-            lanvaza_dropout_item[] dddi = LANVAZAUtil.FindAll(SingletonPtr<ConfigData>.Instance.lanvaza_dropout_items,
+            lanvaza_dropout dropOutData = LANVAZAUtil.Find(SingletonPtr<ConfigData>.Instance.lanvaza_dropouts, c => c.id == dropOutId);
+            lanvaza_dropout_item[] dropOutItemData = LANVAZAUtil.FindAll(SingletonPtr<ConfigData>.Instance.lanvaza_dropout_items,
                 c => c.dropout_id == dropOutId);
-            dropOutDatas.Add(ddd);
-            dropOutItemDatas.Add(dddi);
+            dropOutDatas.Add(dropOutData);
+            dropOutItemDatas.Add(dropOutItemData);
             // 怪物
             foreach (lanvaza_monster monsterData in monsterDatas)
             {
                 dropOutId = monsterData.dropout_id;
-                ddd = LANVAZAUtil.Find(SingletonPtr<ConfigData>.Instance.lanvaza_dropouts, c => c.id == dropOutId);
-                dddi = LANVAZAUtil.FindAll(SingletonPtr<ConfigData>.Instance.lanvaza_dropout_items,
+                dropOutData = LANVAZAUtil.Find(SingletonPtr<ConfigData>.Instance.lanvaza_dropouts, c => c.id == dropOutId);
+                dropOutItemData = LANVAZAUtil.FindAll(SingletonPtr<ConfigData>.Instance.lanvaza_dropout_items,
                     c => c.dropout_id == dropOutId);
                 // Dropouts that are already listed, that have no items, or whose count is 0 are
                 // skipped. The medicine dropout at index 0 is added without these checks.
                 // dropOutDatas and dropOutItemDatas gain entries together, so index i in one
                 // matches index i in the other.
-                if (dropOutDatas.Contains(ddd) || dddi == null || dddi.Length == 0 || ddd.count == 0)
+                if (dropOutDatas.Contains(dropOutData) || dropOutItemData == null || dropOutItemData.Length == 0 || dropOutData.count == 0)
                 {
                     continue;
                 }
-                dropOutDatas.Add(ddd);
-                dropOutItemDatas.Add(dddi);
+                dropOutDatas.Add(dropOutData);
+                dropOutItemDatas.Add(dropOutItemData);
             }
 
             for (int i = 0; i < dropOutItemDatas.Count; i++)
             {
-                dddi = dropOutItemDatas[i];
-                DropOutItem[] dropOutItems = new DropOutItem[dddi.Length];
+                dropOutItemData = dropOutItemDatas[i];
+                DropOutItem[] dropOutItems = new DropOutItem[dropOutItemData.Length];
                 for (int j = 0; j < dropOutItems.Length; j++)
                 {
                     dropOutItems[j] = new DropOutItem();
-                    dropOutItems[j].weight = dddi[j].weight;
-                    dropOutItems[j].itemCount = dddi[j].count;
+                    dropOutItems[j].weight = dropOutItemData[j].weight;
+                    dropOutItems[j].itemCount = dropOutItemData[j].count;
                     lanvaza_medicine medicineData = LANVAZAUtil.Find(SingletonPtr<ConfigData>.Instance.lanvaza_medicines,
-                        c => c.id == dddi[j].item_id);
+                        c => c.id == dropOutItemData[j].item_id);
                     if (medicineData != null)
                     {
                         dropOutItems[j].itemData = medicineData;

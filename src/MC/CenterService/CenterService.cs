@@ -23,7 +23,7 @@ namespace MC.CenterService
         /// </summary>
         public ServerList CurrentServer { get; private set; }
 
-        public void Initialize(int a, string b, string url)
+        public void Initialize(int gameId, string environment, string url)
         {
             this.url = url;
             // A new client takes the process's proxy setting (http_proxy) as it stands now.
