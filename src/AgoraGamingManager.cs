@@ -143,9 +143,8 @@ public class AgoraGamingManager : GameFramework.Singleton<AgoraGamingManager>
 
     #region -- Button Events ---
 
-    public void JoinChannel(string channel_name)
+    public void JoinChannel(string channelName)
     {
-        string channelName = channel_name;
         Debug.Log("tap joinChannel with channel name " + channelName);
         // An empty name is logged and then ignored, without calling the engine.
         if (string.IsNullOrEmpty(channelName))

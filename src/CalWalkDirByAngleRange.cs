@@ -20,7 +20,7 @@ public class CalWalkDirByAngleRange : CharacterBehaviorAction<LANVAZA.Aircraft>
         if (InputDirType.Value <= 4 && InputDirType.Value >= 0)
         {
             IntVector2 dir = new IntVector2(Vector2.zero);
-            switch((int)InputDirType.Value)
+            switch(InputDirType.Value)
             {
                 case 1:
                     dir.x = CharacterManager.Instance.GetNextRandom(-100, 100);

@@ -32,8 +32,8 @@ public class SendMonsterAction : CharacterBehaviorAction<LANVAZA.Monster>
         // Only three skill slots exist, so IsCastSkill must hold no more than three entries.
         action.Skillinfo = new BattleSkillSlot[3];
         action.PlayerID = character.CharacterData.id;
-        action.X = (int)Dir.Value.x;
-        action.Y = (int)Dir.Value.y;
+        action.X = Dir.Value.x;
+        action.Y = Dir.Value.y;
         // A zero percentage leaves RecoverHpPercent at its default.
         if (this.curRecoverHpPercent.Value != 0)
             action.RecoverHpPercent = this.curRecoverHpPercent.Value;

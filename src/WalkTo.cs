@@ -37,8 +37,8 @@ public class WalkTo : CharacterBehaviorAction<LANVAZA.Aircraft>
     {
         AIAircraftAction action = new AIAircraftAction();
         action.PlayerID = character.CharacterData.id;
-        action.X = (int)MoveDir.Value.x;
-        action.Y = (int)MoveDir.Value.y;
+        action.X = MoveDir.Value.x;
+        action.Y = MoveDir.Value.y;
         action.Attack = IsFire.Value;
         action.Skill = IsCastSkill.Value ? 1 : 0;
         // The direction is cleared after it is copied, so the next tick needs a fresh direction.
